@@ -275,17 +275,18 @@ namespace Valtanix.FilteredLogger
 
             string namespaceName = declaringType.Namespace;
             int categoriesCount = 1;
-            // Every dot adds one prefix level; without a namespace only Type and Type.Method are
-            // produced, the single initial count adding one.
             if (!string.IsNullOrEmpty(namespaceName))
             {
                 fullCategoryName = namespaceName + '.' + fullCategoryName;
-                for (int i = 0; i < fullCategoryName.Length; i++)
+            }
+
+            // Every dot adds one prefix level, so without a namespace Type and Type.Method are
+            // produced.
+            for (int i = 0; i < fullCategoryName.Length; i++)
+            {
+                if (fullCategoryName[i] == '.')
                 {
-                    if (fullCategoryName[i] == '.')
-                    {
-                        categoriesCount++;
-                    }
+                    categoriesCount++;
                 }
             }
 
