@@ -44,6 +44,18 @@ namespace FilteredLogger.Tests
         {
             Log.Info("from GenericCaller.Call");
         }
+
+        /// <summary>
+        /// A plain type inside a generic one: its name has no arity suffix to drop.
+        /// </summary>
+        public class Nested
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public void Call()
+            {
+                Log.Info("from Nested.Call");
+            }
+        }
     }
 
     /// <summary>
@@ -224,8 +236,9 @@ namespace FilteredLogger.Tests
         [Fact]
         public void CategoriesFromStack_DropGenericArity_AndAreOffWhenTurnedOff()
         {
-            Add(Rule("FilteredLogger.Tests.GenericCaller.Call", 1));
+            Add(Rule("FilteredLogger.Tests.GenericCaller.Call", 1), Rule("FilteredLogger.Tests.Nested.Call", 1));
             new GenericCaller<int>().Call();
+            new GenericCaller<int>.Nested().Call();
             Log.AutogenerateCategories = false;
             new GenericCaller<int>().Call();
 

@@ -262,11 +262,12 @@ namespace Valtanix.FilteredLogger
             
             var fullCategoryName = method.Name;
             var typeName = declaringType.Name;
-            // Drops the two-character arity suffix from generic type names, e.g. "List`1" becomes
-            // "List".
-            if (declaringType.IsGenericType)
+            // Drops the arity suffix from generic type names, e.g. "List`1" becomes "List"; a plain
+            // type nested in a generic one has none.
+            int arityStart = typeName.IndexOf('`');
+            if (arityStart >= 0)
             {
-                fullCategoryName = typeName.Substring(0, typeName.Length - 2) + '.' + fullCategoryName;
+                fullCategoryName = typeName.Substring(0, arityStart) + '.' + fullCategoryName;
             }
             else
             {
