@@ -47,7 +47,7 @@ public static class Log
     /// </summary>
     public static bool CanDisplayLog(ILoggerOutputConfig outputConfig, Severity severity)
     {
-        return CanDisplayLog(outputConfig, 0, severity);
+        return CanDisplayLog(outputConfig, Logger.DefaultPriority, severity);
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ public static class Log
     /// </summary>
     public static void Info(object message)
     {
-        Info(message, 0);
+        Info(message, Logger.DefaultPriority);
     }
 
     /// <summary>
@@ -92,7 +92,7 @@ public static class Log
 
     public static void Info(object message, Object context)
     {
-        Info(message, 0, context);
+        Info(message, Logger.DefaultPriority, context);
     }
 
     /// <summary>
@@ -105,7 +105,7 @@ public static class Log
 
     public static void Info(Func<string> messageBuilder)
     {
-        Info(messageBuilder, 0);
+        Info(messageBuilder, Logger.DefaultPriority);
     }
 
     public static void Info(Func<string> messageBuilder, uint priority, Object context)
@@ -115,7 +115,7 @@ public static class Log
 
     public static void Info(Func<string> messageBuilder, Object context)
     {
-        Info(messageBuilder, 0, context);
+        Info(messageBuilder, Logger.DefaultPriority, context);
     }
 
     #endregion
@@ -132,7 +132,7 @@ public static class Log
 
     public static void Warning(object message)
     {
-        Warning(message, 0);
+        Warning(message, Logger.DefaultPriority);
     }
 
     public static void Warning(object message, uint priority, Object context)
@@ -142,7 +142,7 @@ public static class Log
 
     public static void Warning(object message, Object context)
     {
-        Warning(message, 0, context);
+        Warning(message, Logger.DefaultPriority, context);
     }
 
     public static void Warning(Func<string> messageBuilder, uint priority)
@@ -152,7 +152,7 @@ public static class Log
 
     public static void Warning(Func<string> messageBuilder)
     {
-        Warning(messageBuilder, 0);
+        Warning(messageBuilder, Logger.DefaultPriority);
     }
 
     public static void Warning(Func<string> messageBuilder, uint priority, Object context)
@@ -162,7 +162,7 @@ public static class Log
 
     public static void Warning(Func<string> messageBuilder, Object context)
     {
-        Warning(messageBuilder, 0, context);
+        Warning(messageBuilder, Logger.DefaultPriority, context);
     }
 
     #endregion
@@ -179,7 +179,7 @@ public static class Log
 
     public static void Error(object message)
     {
-        Error(message, 0);
+        Error(message, Logger.DefaultPriority);
     }
 
     public static void Error(object message, uint priority, Object context)
@@ -189,7 +189,7 @@ public static class Log
 
     public static void Error(object message, Object context)
     {
-        Error(message, 0, context);
+        Error(message, Logger.DefaultPriority, context);
     }
 
     public static void Error(Func<string> messageBuilder, uint priority)
@@ -199,7 +199,7 @@ public static class Log
 
     public static void Error(Func<string> messageBuilder)
     {
-        Error(messageBuilder, 0);
+        Error(messageBuilder, Logger.DefaultPriority);
     }
 
     public static void Error(Func<string> messageBuilder, uint priority, Object context)
@@ -209,7 +209,7 @@ public static class Log
 
     public static void Error(Func<string> messageBuilder, Object context)
     {
-        Error(messageBuilder, 0, context);
+        Error(messageBuilder, Logger.DefaultPriority, context);
     }
 
     #endregion
@@ -227,7 +227,7 @@ public static class Log
 
     public static void InfoFormat(string format, params object[] args)
     {
-        InfoFormat(0, format, args);
+        InfoFormat(Logger.DefaultPriority, format, args);
     }
 
     /// <summary>
@@ -242,7 +242,7 @@ public static class Log
 
     public static void InfoFormat(string format, object arg1)
     {
-        InfoFormat(0, format, arg1);
+        InfoFormat(Logger.DefaultPriority, format, arg1);
     }
 
     public static void InfoFormat(uint priority, string format, object arg1, object arg2)
@@ -253,7 +253,7 @@ public static class Log
 
     public static void InfoFormat(string format, object arg1, object arg2)
     {
-        InfoFormat(0, format, arg1, arg2);
+        InfoFormat(Logger.DefaultPriority, format, arg1, arg2);
     }
 
     public static void InfoFormat(uint priority, string format, object arg1, object arg2, object arg3)
@@ -264,7 +264,7 @@ public static class Log
 
     public static void InfoFormat(string format, object arg1, object arg2, object arg3)
     {
-        InfoFormat(0, format, arg1, arg2, arg3);
+        InfoFormat(Logger.DefaultPriority, format, arg1, arg2, arg3);
     }
 
     public static void InfoFormat(uint priority, Object context, string format, params object[] args)
@@ -275,7 +275,7 @@ public static class Log
 
     public static void InfoFormat(Object context, string format, params object[] args)
     {
-        InfoFormat(0, context, format, args);
+        InfoFormat(Logger.DefaultPriority, context, format, args);
     }
 
     public static void InfoFormat(uint priority, Object context, string format, object arg1)
@@ -286,7 +286,7 @@ public static class Log
 
     public static void InfoFormat(Object context, string format, object arg1)
     {
-        InfoFormat(0, context, format, arg1);
+        InfoFormat(Logger.DefaultPriority, context, format, arg1);
     }
 
     public static void InfoFormat(uint priority, Object context, string format, object arg1, object arg2)
@@ -297,7 +297,7 @@ public static class Log
 
     public static void InfoFormat(Object context, string format, object arg1, object arg2)
     {
-        InfoFormat(0, context, format, arg1, arg2);
+        InfoFormat(Logger.DefaultPriority, context, format, arg1, arg2);
     }
 
     public static void InfoFormat(uint priority, Object context, string format, object arg1, object arg2,
@@ -309,7 +309,7 @@ public static class Log
 
     public static void InfoFormat(Object context, string format, object arg1, object arg2, object arg3)
     {
-        InfoFormat(0, context, format, arg1, arg2, arg3);
+        InfoFormat(Logger.DefaultPriority, context, format, arg1, arg2, arg3);
     }
 
     #endregion
@@ -327,7 +327,7 @@ public static class Log
 
     public static void WarningFormat(string format, params object[] args)
     {
-        WarningFormat(0, format, args);
+        WarningFormat(Logger.DefaultPriority, format, args);
     }
 
     public static void WarningFormat(uint priority, string format, object arg1)
@@ -338,7 +338,7 @@ public static class Log
 
     public static void WarningFormat(string format, object arg1)
     {
-        WarningFormat(0, format, arg1);
+        WarningFormat(Logger.DefaultPriority, format, arg1);
     }
 
     public static void WarningFormat(uint priority, string format, object arg1, object arg2)
@@ -349,7 +349,7 @@ public static class Log
 
     public static void WarningFormat(string format, object arg1, object arg2)
     {
-        WarningFormat(0, format, arg1, arg2);
+        WarningFormat(Logger.DefaultPriority, format, arg1, arg2);
     }
 
     public static void WarningFormat(uint priority, string format, object arg1, object arg2, object arg3)
@@ -360,7 +360,7 @@ public static class Log
 
     public static void WarningFormat(string format, object arg1, object arg2, object arg3)
     {
-        WarningFormat(0, format, arg1, arg2, arg3);
+        WarningFormat(Logger.DefaultPriority, format, arg1, arg2, arg3);
     }
 
     public static void WarningFormat(uint priority, Object context, string format, params object[] args)
@@ -371,7 +371,7 @@ public static class Log
 
     public static void WarningFormat(Object context, string format, params object[] args)
     {
-        WarningFormat(0, context, format, args);
+        WarningFormat(Logger.DefaultPriority, context, format, args);
     }
 
     public static void WarningFormat(uint priority, Object context, string format, object arg1)
@@ -382,7 +382,7 @@ public static class Log
 
     public static void WarningFormat(Object context, string format, object arg1)
     {
-        WarningFormat(0, context, format, arg1);
+        WarningFormat(Logger.DefaultPriority, context, format, arg1);
     }
 
     public static void WarningFormat(uint priority, Object context, string format, object arg1, object arg2)
@@ -393,7 +393,7 @@ public static class Log
 
     public static void WarningFormat(Object context, string format, object arg1, object arg2)
     {
-        WarningFormat(0, context, format, arg1, arg2);
+        WarningFormat(Logger.DefaultPriority, context, format, arg1, arg2);
     }
 
     public static void WarningFormat(uint priority, Object context, string format, object arg1, object arg2,
@@ -405,7 +405,7 @@ public static class Log
 
     public static void WarningFormat(Object context, string format, object arg1, object arg2, object arg3)
     {
-        WarningFormat(0, context, format, arg1, arg2, arg3);
+        WarningFormat(Logger.DefaultPriority, context, format, arg1, arg2, arg3);
     }
 
     #endregion
@@ -424,7 +424,7 @@ public static class Log
 
     public static void ErrorFormat(string format, params object[] args)
     {
-        ErrorFormat(0, format, args);
+        ErrorFormat(Logger.DefaultPriority, format, args);
     }
 
     public static void ErrorFormat(uint priority, string format, object arg1)
@@ -435,7 +435,7 @@ public static class Log
 
     public static void ErrorFormat(string format, object arg1)
     {
-        ErrorFormat(0, format, arg1);
+        ErrorFormat(Logger.DefaultPriority, format, arg1);
     }
 
     public static void ErrorFormat(uint priority, string format, object arg1, object arg2)
@@ -446,7 +446,7 @@ public static class Log
 
     public static void ErrorFormat(string format, object arg1, object arg2)
     {
-        ErrorFormat(0, format, arg1, arg2);
+        ErrorFormat(Logger.DefaultPriority, format, arg1, arg2);
     }
 
     public static void ErrorFormat(uint priority, string format, object arg1, object arg2, object arg3)
@@ -457,7 +457,7 @@ public static class Log
 
     public static void ErrorFormat(string format, object arg1, object arg2, object arg3)
     {
-        ErrorFormat(0, format, arg1, arg2, arg3);
+        ErrorFormat(Logger.DefaultPriority, format, arg1, arg2, arg3);
     }
 
     public static void ErrorFormat(uint priority, Object context, string format, params object[] args)
@@ -468,7 +468,7 @@ public static class Log
 
     public static void ErrorFormat(Object context, string format, params object[] args)
     {
-        ErrorFormat(0, context, format, args);
+        ErrorFormat(Logger.DefaultPriority, context, format, args);
     }
 
     public static void ErrorFormat(uint priority, Object context, string format, object arg1)
@@ -479,7 +479,7 @@ public static class Log
 
     public static void ErrorFormat(Object context, string format, object arg1)
     {
-        ErrorFormat(0, context, format, arg1);
+        ErrorFormat(Logger.DefaultPriority, context, format, arg1);
     }
 
     public static void ErrorFormat(uint priority, Object context, string format, object arg1, object arg2)
@@ -490,7 +490,7 @@ public static class Log
 
     public static void ErrorFormat(Object context, string format, object arg1, object arg2)
     {
-        ErrorFormat(0, context, format, arg1, arg2);
+        ErrorFormat(Logger.DefaultPriority, context, format, arg1, arg2);
     }
 
     public static void ErrorFormat(uint priority, Object context, string format, object arg1, object arg2,
@@ -502,7 +502,7 @@ public static class Log
 
     public static void ErrorFormat(Object context, string format, object arg1, object arg2, object arg3)
     {
-        ErrorFormat(0, context, format, arg1, arg2, arg3);
+        ErrorFormat(Logger.DefaultPriority, context, format, arg1, arg2, arg3);
     }
 
     #endregion
