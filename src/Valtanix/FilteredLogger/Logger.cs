@@ -336,12 +336,12 @@ namespace Valtanix.FilteredLogger
         /// (if available projects to Debug.Log(msg, context), otherwise to Debug.Log(msg)). </param>
         public void Log(object message, uint priority, Severity severity, UnityEngine.Object context)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             // With no registered configs the default output is used, so logging works before any
             // setup.
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     defaultOutputConfiguration.output.Log(message, priority, severity, context);
                 }
@@ -351,7 +351,7 @@ namespace Valtanix.FilteredLogger
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
                 if (CanDisplayLog(outputConfigurations[i], priority, severity, 
-                    ref tempRef))
+                    ref categories))
                 {
                     outputConfigurations[i].output.Log(message, priority, severity, context);
                 }
@@ -366,10 +366,10 @@ namespace Valtanix.FilteredLogger
         /// <param name="severity"> Type of a log. </param>
         public void Log(object message, uint priority, Severity severity)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     defaultOutputConfiguration.output.Log(message, priority, severity);
                 }
@@ -380,7 +380,7 @@ namespace Valtanix.FilteredLogger
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
                 if (CanDisplayLog(outputConfigurations[i], priority, severity,
-                    ref tempRef))
+                    ref categories))
                 {
                     outputConfigurations[i].output.Log(message, priority, severity);
                 }
@@ -397,10 +397,10 @@ namespace Valtanix.FilteredLogger
         /// (if available projects to Debug.Log(msg, context), otherwise to Debug.Log(msg)). </param>
         public void Log(Func<string> messageBuilder, uint priority, Severity severity, UnityEngine.Object context)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     // The builder runs only once the message is known to pass, so filtered
                     // messages cost no string building.
@@ -414,7 +414,7 @@ namespace Valtanix.FilteredLogger
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
                 if (CanDisplayLog(outputConfigurations[i], priority, severity,
-                    ref tempRef))
+                    ref categories))
                 {
                     // The builder runs again for each output that accepts the message.
                     outputConfigurations[i].output.Log(messageBuilder.Invoke(), priority, severity, context);
@@ -430,10 +430,10 @@ namespace Valtanix.FilteredLogger
         /// <param name="severity"> Type of a log. </param>
         public void Log(Func<string> messageBuilder, uint priority, Severity severity)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     defaultOutputConfiguration.output.Log(messageBuilder.Invoke(), priority, severity);
                 }
@@ -443,7 +443,7 @@ namespace Valtanix.FilteredLogger
 
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
-                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref tempRef))
+                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref categories))
                 {
                     outputConfigurations[i].output.Log(messageBuilder.Invoke(), priority, severity);
                 }
@@ -460,10 +460,10 @@ namespace Valtanix.FilteredLogger
         /// (if available projects to Debug.Log(msg, context), otherwise to Debug.Log(msg)). </param>
         public void LogFormat(ref MessageArgs messageArgs, uint priority, Severity severity, UnityEngine.Object context)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     defaultOutputConfiguration.output.Log(messageArgs.GetMessage(), priority, severity, context);
                 }
@@ -473,7 +473,7 @@ namespace Valtanix.FilteredLogger
 
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
-                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref tempRef))
+                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref categories))
                 {
                     // Formatting happens per accepting output, not once per call.
                     outputConfigurations[i].output.Log(messageArgs.GetMessage(), priority, severity, context);
@@ -489,10 +489,10 @@ namespace Valtanix.FilteredLogger
         /// <param name="severity"> Type of severity of a log. </param>
         public void LogFormat(ref MessageArgs messageArgs, uint priority, Severity severity)
         {
-            string[] tempRef = null;
+            string[] categories = null;
             if (outputConfigurations == null || outputConfigurations.Count == 0)
             {
-                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref tempRef))
+                if (CanDisplayLog(defaultOutputConfiguration, priority, severity, ref categories))
                 {
                     defaultOutputConfiguration.output.Log(messageArgs.GetMessage(), priority, severity);
                 }
@@ -502,7 +502,7 @@ namespace Valtanix.FilteredLogger
 
             for (int i = 0; i < outputConfigurations.Count; i++)
             {
-                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref tempRef))
+                if (CanDisplayLog(outputConfigurations[i], priority, severity, ref categories))
                 {
                     outputConfigurations[i].output.Log(messageArgs.GetMessage(), priority, severity);
                 }
